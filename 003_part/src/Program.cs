@@ -12,6 +12,18 @@ using Newtonsoft.Json;
 [CompilationMapping(SourceConstructFlags.Module)]
 public static partial class Program
 {
+    /// <summary>
+    /// The NBP table A address, unless the environment variable NBP_API_URL names another; read at
+    /// each call.
+    /// </summary>
+    public static string apiUrl
+    {
+        get
+        {
+            return Environment.GetEnvironmentVariable("NBP_API_URL") ?? "https://api.nbp.pl/api/exchangerates/tables/A/?format=json";
+        }
+    }
+
     public static FSharpAsync<FSharpOption<FSharpList<KursyWalut>>> pobierzKursyWalut()
     {
         FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
@@ -230,7 +242,7 @@ public static partial class Program
         public override string ToString()
         {
             // Uses the structured %+A printer, which lists every field by name.
-            return PrintfModule.PrintFormatToString<FSharpFunc<KursyWalut, string>>(new PrintfFormat<FSharpFunc<KursyWalut, string>, Unit, string, string, KursyWalut>("%+A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<KursyWalut, string>>(new PrintfFormat<FSharpFunc<KursyWalut, string>, Unit, string, string, KursyWalut>("%+A")).Invoke(this);
         }
     }
 
@@ -350,7 +362,7 @@ public static partial class Program
 
         public override string ToString()
         {
-            return PrintfModule.PrintFormatToString<FSharpFunc<Waluta, string>>(new PrintfFormat<FSharpFunc<Waluta, string>, Unit, string, string, Waluta>("%+A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Waluta, string>>(new PrintfFormat<FSharpFunc<Waluta, string>, Unit, string, string, Waluta>("%+A")).Invoke(this);
         }
     }
 }

@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using System.Threading.Tasks;
 
-public static class Program
+public static partial class Program
 {
     public static int[] generujLosowaTablice(int dlugosc)
     {

@@ -1,0 +1,1 @@
+Projectile.SimulationRunner.Run();

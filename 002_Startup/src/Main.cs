@@ -1,0 +1,1 @@
+App.Startup.Launcher.RunProgram();

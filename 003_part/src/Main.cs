@@ -1,0 +1,1 @@
+return Program.main(args);

@@ -1,0 +1,4 @@
+using Microsoft.FSharp.Control;
+
+FSharpAsync.RunSynchronously(Program.programWspolbiezny(), null, null);
+Program.programRownolegly();
