@@ -1,5 +1,3 @@
-using System;
-
 static partial class Verlet {
     public static double dt {
         get { return 0.01; }
