@@ -139,8 +139,7 @@ static partial class Verlet {
                 if (step >= numSteps) {
                     return state;
                 }
-                Verlet.State newState = Verlet.calculateNextState(state, dt);
-                state = newState;
+                state = Verlet.calculateNextState(state, dt);
                 step = step + 1;
             }
         }
@@ -171,7 +170,7 @@ namespace Projectile {
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Współrzędne końcowe: x = {0:F6}, y = {1:F6}", FinalState.x, FinalState.y));
             // ElapsedMilliseconds is a whole number, so F6 always prints zero decimals, e.g. 3
             // becomes "3.000000".
-            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Czas wykonania: {0:F6} ms", (double)Timer.ElapsedMilliseconds));
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Czas wykonania: {0:F6} ms", Timer.ElapsedMilliseconds));
         }
     }
 }
