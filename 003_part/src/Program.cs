@@ -57,12 +57,12 @@ public static partial class Program
 
     public static void wyswietlKursy(FSharpList<KursyWalut> kursy)
     {
-        foreach (KursyWalut kursy2 in kursy)
+        foreach (KursyWalut kurs in kursy)
         {
             FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, Unit>>> printTable = ExtraTopLevelOperators.PrintFormatLine<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, Unit>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, Unit>>>, TextWriter, Unit, Unit, Tuple<string, string, string>>("Tabela: %s, Nr: %s, Data: %s"));
             // InvokeFast passes all three arguments to the curried printer in one call.
-            FSharpFunc<string, string>.InvokeFast<string, Unit>(printTable, kursy2.table, kursy2.no, kursy2.effectiveDate);
-            foreach (Waluta waluta in kursy2.rates)
+            FSharpFunc<string, string>.InvokeFast<string, Unit>(printTable, kurs.table, kurs.no, kurs.effectiveDate);
+            foreach (Waluta waluta in kurs.rates)
             {
                 // For a decimal, %f prints six decimal places by default, so a rate of 4.0512
                 // appears as 4.051200.
@@ -156,17 +156,17 @@ public static partial class Program
         /// </summary>
         public int CompareTo(object obj, IComparer comp)
         {
-            KursyWalut obj2 = (KursyWalut)obj;
-            if ((KursyWalut)obj == null) return 1;
+            KursyWalut kursy = (KursyWalut)obj;
+            if (kursy == null) return 1;
 
             int res;
-            res = string.CompareOrdinal(table, obj2.table);
+            res = string.CompareOrdinal(table, kursy.table);
             if (res != 0) return res;
-            res = string.CompareOrdinal(no, obj2.no);
+            res = string.CompareOrdinal(no, kursy.no);
             if (res != 0) return res;
-            res = string.CompareOrdinal(effectiveDate, obj2.effectiveDate);
+            res = string.CompareOrdinal(effectiveDate, kursy.effectiveDate);
             if (res != 0) return res;
-            return ((IStructuralComparable)rates).CompareTo(obj2.rates, comp);
+            return ((IStructuralComparable)rates).CompareTo(kursy.rates, comp);
         }
 
         public int GetHashCode(IEqualityComparer comp)
@@ -192,7 +192,7 @@ public static partial class Program
 
         public override int GetHashCode()
         {
-            return this.GetHashCode((IEqualityComparer)LanguagePrimitives.GenericEqualityComparer);
+            return this.GetHashCode(LanguagePrimitives.GenericEqualityComparer);
         }
 
         public bool Equals(object obj, IEqualityComparer comp)
@@ -200,11 +200,10 @@ public static partial class Program
             var kursy = obj as KursyWalut;
             if (kursy != null)
             {
-                var kursy2 = kursy;
-                return string.Equals(table, kursy2.table) &&
-                       string.Equals(no, kursy2.no) &&
-                       string.Equals(effectiveDate, kursy2.effectiveDate) &&
-                       ((IStructuralEquatable)rates).Equals(kursy2.rates, comp);
+                return string.Equals(table, kursy.table) &&
+                       string.Equals(no, kursy.no) &&
+                       string.Equals(effectiveDate, kursy.effectiveDate) &&
+                       ((IStructuralEquatable)rates).Equals(kursy.rates, comp);
             }
             return false;
         }
@@ -290,15 +289,15 @@ public static partial class Program
         /// </summary>
         public int CompareTo(object obj, IComparer comp)
         {
-            Waluta obj2 = (Waluta)obj;
-            if ((Waluta)obj == null) return 1;
+            Waluta waluta = (Waluta)obj;
+            if (waluta == null) return 1;
 
             int res;
-            res = string.CompareOrdinal(currency, obj2.currency);
+            res = string.CompareOrdinal(currency, waluta.currency);
             if (res != 0) return res;
-            res = string.CompareOrdinal(code, obj2.code);
+            res = string.CompareOrdinal(code, waluta.code);
             if (res != 0) return res;
-            return decimal.Compare(mid, obj2.mid);
+            return decimal.Compare(mid, waluta.mid);
         }
 
         public int GetHashCode(IEqualityComparer comp)
@@ -320,7 +319,7 @@ public static partial class Program
 
         public override int GetHashCode()
         {
-            return this.GetHashCode((IEqualityComparer)LanguagePrimitives.GenericEqualityComparer);
+            return this.GetHashCode(LanguagePrimitives.GenericEqualityComparer);
         }
 
         public bool Equals(object obj, IEqualityComparer comp)
@@ -328,12 +327,11 @@ public static partial class Program
             var waluta = obj as Waluta;
             if (waluta != null)
             {
-                var waluta2 = waluta;
                 // The == operator on decimal compares numeric value, so this agrees with CompareTo
                 // returning 0.
-                return string.Equals(currency, waluta2.currency) &&
-                       string.Equals(code, waluta2.code) &&
-                       mid == waluta2.mid;
+                return string.Equals(currency, waluta.currency) &&
+                       string.Equals(code, waluta.code) &&
+                       mid == waluta.mid;
             }
             return false;
         }
