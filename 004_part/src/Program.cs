@@ -12,7 +12,7 @@ public static partial class Program
     {
         var rand = new System.Random();
         // Next(100) yields values from 0 to 99.
-        return ArrayModule.Initialize(dlugosc, FSharpFunc<int, int>.FromConverter((_arg1) => rand.Next(100)));
+        return ArrayModule.Initialize(dlugosc, FSharpFunc<int, int>.FromConverter(_ => rand.Next(100)));
     }
 
     public static FSharpAsync<Unit> programWspolbiezny()
@@ -20,12 +20,12 @@ public static partial class Program
         var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
         // Delay makes the stopwatch start when the workflow is run, not when this method is
         // called.
-        return builder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter((unitVar) => {
+        return builder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => {
 
             var stoper = new Stopwatch();
             stoper.Start();
-            var workflow1 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<int[]>>.FromConverter((unitVar1) => ExtraTopLevelOperators.DefaultAsyncBuilder.Return(generujLosowaTablice(1000))));
-            var workflow2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<int[]>>.FromConverter((unitVar2) => ExtraTopLevelOperators.DefaultAsyncBuilder.Return(generujLosowaTablice(1000))));
+            var workflow1 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<int[]>>.FromConverter(__ => ExtraTopLevelOperators.DefaultAsyncBuilder.Return(generujLosowaTablice(1000))));
+            var workflow2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<int[]>>.FromConverter(__ => ExtraTopLevelOperators.DefaultAsyncBuilder.Return(generujLosowaTablice(1000))));
             
             // Parallel runs both workflows; Ignore drops the arrays, so the continuation only
             // stops the timer after both finish.
@@ -34,7 +34,7 @@ public static partial class Program
                 workflow1,
                 workflow2
                 
-            }))), FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter((_arg2) => {
+            }))), FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(__ => {
                 stoper.Stop();
                 ExtraTopLevelOperators.PrintFormatLine(new PrintfFormat<FSharpFunc<double, Unit>, TextWriter, Unit, Unit, double>("Czas wykonania programu współbieżnego: %f sekundy")).Invoke(stoper.Elapsed.TotalSeconds);
                 return builder.Zero();
@@ -52,7 +52,7 @@ public static partial class Program
         
         // Iterations run for 1 and 2 (the upper bound is exclusive), and each iteration sums both
         // arrays.
-        Parallel.For(1,3,_arg1 => 
+        Parallel.For(1,3,_ => 
         {
             int suma1 = 0;
             foreach (int a in tablica1)
