@@ -22,8 +22,7 @@ public static class NbpApiStandIn
             HttpListenerContext context = listener.GetContext();
             string[] parts = context.Request.Url.AbsolutePath.Trim('/').Split('/');
             JsonNode table = null;
-            if (context.Request.HttpMethod == "GET" && parts.Length == 4 && parts[0] == "api" && parts[1] == "exchangerates" && parts[2] == "tables"
-                && parts[3].Length == 1 && "ABCabc".Contains(parts[3]))
+            if (context.Request.HttpMethod == "GET" && parts.Length == 4 && parts[0] == "api" && parts[1] == "exchangerates" && parts[2] == "tables")
             {
                 table = JsonNode.Parse(File.ReadAllText(args[1])).AsArray()
                     .Where(t => string.Equals((string)t["table"], parts[3], StringComparison.OrdinalIgnoreCase))
